@@ -27,6 +27,12 @@ namespace Obvivia.PicasaCommunity
             entryUser = TargetEntity;
         }
 
+        public override string Name
+        {
+            // A user built from a contact entry is named by the entry's title.
+            get { return string.IsNullOrEmpty(sUserName) ? entryUser.Title.Text : sUserName; }
+        }
+
         public override string Location
         {
             get { return string.Empty; }
