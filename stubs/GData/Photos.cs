@@ -76,7 +76,7 @@ namespace Google.GData.Photos
             lock (objLock)
             {
                 int n = 1;
-                while (File.Exists(Path.Combine(sAlbum, string.Format("photo{0:0000}{1}", n, sExtension))))
+                while (Directory.GetFiles(sAlbum, string.Format("photo{0:0000}.*", n)).Length > 0)
                 {
                     ++n;
                 }

@@ -11,7 +11,7 @@ namespace Obvivia.Interfaces.MediaExchange
     {
         public static void Log(Exception ex)
         {
-            Console.Error.WriteLine(ex);
+            Console.Error.WriteLine("{0}: {1}", ex.GetType().Name, ex.Message);
         }
 
         public static void Show(Exception ex)
