@@ -20,6 +20,52 @@ namespace Obvivia.Tests
     /// </summary>
     public static class Ui
     {
+        private static Control objUi;
+
+        /// <summary>
+        /// One thread runs every test that makes controls. Under Mono every
+        /// WindowsFormsSynchronizationContext posts to the thread that made the first one, so that
+        /// thread is made here and kept pumping.
+        /// </summary>
+        static Ui()
+        {
+            ManualResetEvent evReady = new ManualResetEvent(false);
+            Control ctrl = null;
+            Thread t = new Thread(delegate()
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                ctrl = new Control();
+                ctrl.CreateControl();
+                evReady.Set();
+                Application.Run();
+            });
+            t.IsBackground = true;
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            evReady.WaitOne();
+            objUi = ctrl;
+        }
+
+        public static void Run(Action Body)
+        {
+            Exception exError = null;
+            objUi.Invoke(new MethodInvoker(delegate
+            {
+                try
+                {
+                    Body();
+                }
+                catch (Exception ex)
+                {
+                    exError = ex;
+                }
+            }));
+            if (exError != null)
+            {
+                throw new Exception(exError.Message, exError);
+            }
+        }
+
         public static string Picture(string Folder, string Name, Color Fill, int Width = 8, int Height = 6)
         {
             Directory.CreateDirectory(Folder);
@@ -129,9 +175,7 @@ namespace Obvivia.Tests
         [Fact]
         public void AtMostEightRequestsInFlight()
         {
-            SynchronizationContext old = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            try
+            Ui.Run(delegate
             {
                 InternetCache cache = new InternetCache();
                 List<InternetCache.CacheEntry> lstEntries = new List<InternetCache.CacheEntry>();
@@ -139,18 +183,14 @@ namespace Obvivia.Tests
                 {
                     lstEntries.Add(cache.Find(new Uri(Ui.Picture(sDir, i + ".png", Color.Red)).AbsoluteUri));
                 }
-                // Completions wait for the message pump, so none has ended yet.
+                // Completions come through this thread's messages, so none has ended yet.
                 Assert.Equal(8, lstEntries.FindAll(ce => !ce.IsComplete).Count);
                 Assert.True(lstEntries[9].IsComplete && !lstEntries[9].IsAvailable);
 
                 lstEntries[0].Wait(10);
                 Ui.Until(() => lstEntries[0].IsAvailable && lstEntries[8].IsAvailable);
                 Ui.Until(() => lstEntries.TrueForAll(ce => ce.IsAvailable));
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(old);
-            }
+            });
         }
     }
 
@@ -249,56 +289,62 @@ namespace Obvivia.Tests
         [Fact]
         public void PrevNextAndPageClicksChangeThePage()
         {
-            using (Form f = new Form())
+            Ui.Run(delegate
             {
-                PageNavigator nav = new PageNavigator();
-                nav.Size = new Size(356, 38);
-                f.Controls.Add(nav);
-                f.Show();
-                int nChanges = 0;
-                nav.PageChanged += delegate { ++nChanges; };
+                using (Form f = new Form())
+                {
+                    PageNavigator nav = new PageNavigator();
+                    nav.Size = new Size(356, 38);
+                    f.Controls.Add(nav);
+                    f.Show();
+                    int nChanges = 0;
+                    nav.PageChanged += delegate { ++nChanges; };
 
-                nav.PageCount = 3;
-                Assert.Equal(1, nChanges);
-                Click(nav, "Prev");
-                Assert.Equal(0, nav.SelectedPage);
-                Click(nav, "Next");
-                Assert.Equal(1, nav.SelectedPage);
-                Click(nav, "3");
-                Assert.Equal(2, nav.SelectedPage);
-                Click(nav, "Next");
-                Assert.Equal(2, nav.SelectedPage);
-                Click(nav, "Prev");
-                Assert.Equal(1, nav.SelectedPage);
-                Assert.Equal(4, nChanges);
-            }
+                    nav.PageCount = 3;
+                    Assert.Equal(1, nChanges);
+                    Click(nav, "Prev");
+                    Assert.Equal(0, nav.SelectedPage);
+                    Click(nav, "Next");
+                    Assert.Equal(1, nav.SelectedPage);
+                    Click(nav, "3");
+                    Assert.Equal(2, nav.SelectedPage);
+                    Click(nav, "Next");
+                    Assert.Equal(2, nav.SelectedPage);
+                    Click(nav, "Prev");
+                    Assert.Equal(1, nav.SelectedPage);
+                    Assert.Equal(4, nChanges);
+                }
+            });
         }
 
         [Fact]
         public void ManyPagesShowAWindowThatMoves()
         {
-            using (Form f = new Form())
+            Ui.Run(delegate
             {
-                PageNavigator nav = new PageNavigator();
-                nav.Size = new Size(600, 38);
-                f.Controls.Add(nav);
-                f.Show();
-                nav.PageCount = 20;
-                Assert.Contains("9", Buttons(nav).Keys);
-                Assert.DoesNotContain("10", Buttons(nav).Keys);
+                using (Form f = new Form())
+                {
+                    PageNavigator nav = new PageNavigator();
+                    nav.Size = new Size(600, 38);
+                    f.Controls.Add(nav);
+                    f.Show();
+                    nav.PageCount = 20;
+                    Assert.Contains("9", Buttons(nav).Keys);
+                    Assert.DoesNotContain("10", Buttons(nav).Keys);
 
-                nav.SelectedPage = 19;
-                Dictionary<string, Rectangle> lstButtons = Buttons(nav);
-                Assert.Contains("12", lstButtons.Keys);
-                Assert.Contains("20", lstButtons.Keys);
-                Assert.DoesNotContain("11", lstButtons.Keys);
-                Assert.Contains("...", lstButtons.Keys);
+                    nav.SelectedPage = 19;
+                    Dictionary<string, Rectangle> lstButtons = Buttons(nav);
+                    Assert.Contains("12", lstButtons.Keys);
+                    Assert.Contains("20", lstButtons.Keys);
+                    Assert.DoesNotContain("11", lstButtons.Keys);
+                    Assert.Contains("...", lstButtons.Keys);
 
-                nav.MoveFirst(-20);
-                Assert.Contains("1", Buttons(nav).Keys);
-                Assert.DoesNotContain("12", Buttons(nav).Keys);
-                Assert.Equal(19, nav.SelectedPage);
-            }
+                    nav.MoveFirst(-20);
+                    Assert.Contains("1", Buttons(nav).Keys);
+                    Assert.DoesNotContain("12", Buttons(nav).Keys);
+                    Assert.Equal(19, nav.SelectedPage);
+                }
+            });
         }
     }
 }
