@@ -4,7 +4,6 @@
 // (one user name a line) and one folder per album; in an album the photo files, each with an
 // optional NAME.txt beside it whose first line is the caption and the rest the description.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
