@@ -184,11 +184,12 @@ namespace Obvivia.Tests
                     lstEntries.Add(cache.Find(new Uri(Ui.Picture(sDir, i + ".png", Color.Red)).AbsoluteUri));
                 }
                 // Completions come through this thread's messages, so none has ended yet.
-                Assert.Equal(8, lstEntries.FindAll(ce => !ce.IsComplete).Count);
-                Assert.True(lstEntries[9].IsComplete && !lstEntries[9].IsAvailable);
+                object lstRequested = typeof(InternetCache).GetField("lstRequested", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cache);
+                Assert.Equal(8, ((ICollection)lstRequested).Count);
+                Assert.False(lstEntries[9].IsComplete);
 
-                lstEntries[0].Wait(10);
-                Ui.Until(() => lstEntries[0].IsAvailable && lstEntries[8].IsAvailable);
+                // A queued entry is waited for until the queue reaches it.
+                Assert.Equal(File.ReadAllBytes(Path.Combine(sDir, "9.png")), cache.DownloadData(lstEntries[9].URL, 10));
                 Ui.Until(() => lstEntries.TrueForAll(ce => ce.IsAvailable));
             });
         }
@@ -200,9 +201,11 @@ namespace Obvivia.Tests
         {
             public ManualResetEvent Gate = new ManualResetEvent(false);
             public bool Fail;
+            public Thread Worker;
 
             protected override void DoOperation()
             {
+                Worker = Thread.CurrentThread;
                 Percent = 0.5f;
                 Gate.WaitOne();
                 if (Fail)
@@ -247,6 +250,7 @@ namespace Obvivia.Tests
             op.Gate.Set();
             op.Start();
             Ui.Until(() => op.CurrentState == MediaAsyncOperation.State.Aborted);
+            Assert.True(op.Worker.Join(5000));
         }
 
         [Fact]

@@ -82,14 +82,17 @@ namespace Obvivia.ConnectorCommon
             {
                 DateTime dtEnd = DateTime.Now.AddSeconds(Seconds);
                 // Pumps UI messages while waiting so completion callbacks can run on the UI
-                // thread; Pending entries return at once.
-                while (nState == EntryState.Downloading)
+                // thread and free slots, so a queued entry also starts and is waited for.
+                while (nState == EntryState.Pending || nState == EntryState.Downloading)
                 {
                     if (DateTime.Now > dtEnd)
                     {
                         // A timeout marks the entry failed for good; later Waits return and
                         // GetData gives null.
-                        webClient.CancelAsync();
+                        if (webClient != null)
+                        {
+                            webClient.CancelAsync();
+                        }
                         nState = EntryState.Error;
                         exError = new TimeoutException();
                         throw (new Exception("Download timed out"));
@@ -148,8 +151,7 @@ namespace Obvivia.ConnectorCommon
 
             public bool IsComplete
             {
-                // Pending also counts as complete, so this is true before the download starts.
-                get { return (nState != EntryState.Downloading); }
+                get { return (nState != EntryState.Pending && nState != EntryState.Downloading); }
             }
 
             public bool IsAvailable

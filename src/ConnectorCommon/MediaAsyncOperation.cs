@@ -99,7 +99,8 @@ namespace Obvivia.ConnectorCommon
             try
             {
                 Thread T = objThread;
-                if (T == null)
+                // The worker's own thread is ending anyway, and a Join on it could only time out.
+                if (T == null || T == Thread.CurrentThread)
                 {
                     return;
                 }
@@ -143,8 +144,6 @@ namespace Obvivia.ConnectorCommon
                     SignalChanged();
                 }
             }
-            // When Abort is called from the worker itself, this Join on the worker's own thread
-            // waits the full timeout.
             KillThread();
         }
 
