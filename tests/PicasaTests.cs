@@ -172,6 +172,34 @@ namespace Obvivia.Tests
         }
 
         [Fact]
+        public void LogoClickNamesThePageAndLeavesTheBrowserOpen()
+        {
+            LogIn("alice");
+            MediaOperation op = Invoke(controller.InvokePoints[0].ID);
+            Form frm = OpenForm<FormBrowse>();
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                frm.Invoke(new MethodInvoker(delegate { Ui.Mouse(frm.Controls["picLogo"], "OnClick", 1, 1); }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("http://www.picasa.com", output.ToString());
+            Assert.False(op.Wait(500));
+            frm.Invoke(new MethodInvoker(delegate
+            {
+                Assert.True(frm.Visible);
+                ((Button)frm.Controls["buttonCancel"]).PerformClick();
+            }));
+            Assert.True(op.Wait(10000));
+            Assert.Null(op.Results);
+        }
+
+        [Fact]
         public void ShareUploadsIntoANewAlbum()
         {
             LogIn("alice");

@@ -61,9 +61,20 @@ namespace Obvivia.Interfaces.MediaExchange
 
     public static class WebSupport
     {
+        /// <summary>
+        /// Opens the address in the system's browser; where none can be started, names the
+        /// address on the console instead.
+        /// </summary>
         public static void ShowPage(string URL)
         {
-            System.Diagnostics.Process.Start(URL);
+            try
+            {
+                System.Diagnostics.Process.Start(URL);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("No browser could be started for {0}: {1}", URL, ex.Message);
+            }
         }
     }
 }
