@@ -119,6 +119,8 @@ namespace Obvivia.Tests
             Array.Sort(friends, new PicasaUserCompare());
             Assert.Equal("bob", friends[0].Name);
             Assert.Equal(new[] { "Trip" }, friends[0].GetAlbums().Select(a => a.Name));
+            File.WriteAllText(Path.Combine(sStore, "bob", "contacts.txt"), "carol\n");
+            Assert.Equal(new[] { "carol" }, friends[0].GetFriends().Select(u => u.Name));
             Assert.Throws<Exception>(() => friends[0].CreateAlbum("x"));
         }
 

@@ -310,6 +310,7 @@ namespace Obvivia.ConnectorCommon
                         g.DrawString(di.Name, Font, b, rectText, sf);
                     }
                 }
+                sf.Dispose();
             }
             catch (Exception ex)
             {

@@ -117,19 +117,21 @@ namespace Obvivia.ConnectorCommon
                             File.WriteAllBytes(Filename, e.Result);
                             nState = EntryState.Available;
                         }
-
-                        // Frees a slot and starts the next queued download before listeners are
-                        // told.
-                        host.CompleteRequest(this);
-
-                        webClient = (WebClient)GCSupport.SafeDispose(webClient);
-
-                        SignalComplete();
                     }
                     catch (Exception ex)
                     {
                         exError = ex;
                         nState = EntryState.Error;
+                    }
+                    finally
+                    {
+                        // Frees a slot and starts the next queued download before listeners are
+                        // told, also when the data could not be saved.
+                        host.CompleteRequest(this);
+
+                        webClient = (WebClient)GCSupport.SafeDispose(webClient);
+
+                        SignalComplete();
                     }
                 }
             }
@@ -222,9 +224,11 @@ namespace Obvivia.ConnectorCommon
             {
                 // A failed or timed-out download gives null data, so the stream constructor throws
                 // and null is returned.
+                // The bitmap is a copy, as an image read from a stream needs that stream open.
                 using (MemoryStream ms = new MemoryStream(DownloadData(URL, WaitSeconds)))
+                using (Image img = Image.FromStream(ms))
                 {
-                    return (Bitmap)Image.FromStream(ms);
+                    return new Bitmap(img);
                 }
             }
             catch (Exception ex)

@@ -384,8 +384,8 @@ namespace Obvivia.ConnectorCommon
 
                 //  Text
                 using (Brush b = new SolidBrush(TextColor))
+                using (StringFormat sf = new StringFormat(StringFormatFlags.NoClip))
                 {
-                    StringFormat sf = new StringFormat(StringFormatFlags.NoClip);
                     sf.Alignment = StringAlignment.Center;
 
                     g.DrawString(sText, host.Font, b,

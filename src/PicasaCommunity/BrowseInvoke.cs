@@ -48,9 +48,11 @@ namespace Obvivia.PicasaCommunity
     {
       // Without a session there is nothing to browse, so the operation ends with no results.
       if (!this.Picasa.VerifyLogin()) return;
-      frmBrowse = new FormBrowse();
       // ShowPhotos runs until the user finishes, and its return becomes the operation's results.
-      this.lstResults = frmBrowse.ShowPhotos(this.Picasa);
+      // The form is then disposed, and the field cleared so Show and OnCancel skip it.
+      using (frmBrowse = new FormBrowse())
+        this.lstResults = frmBrowse.ShowPhotos(this.Picasa);
+      frmBrowse = null;
     }
 
   }

@@ -628,11 +628,13 @@ namespace Obvivia.PicasaCommunity
 						rảlInner.Bottom - szFull.Height,
 						rảlInner.Width, szFull.Height);
 					// Set up the drawing styles.
-					StringFormat strFormat = new StringFormat(StringFormatFlags.LineLimit);
-					strFormat.Trimming = StringTrimming.EllipsisCharacter;
-					strFormat.Alignment = StringAlignment.Center;
-					// Draw it.
-					g.DrawString(objCurrentPhoto.Caption, panelImage.Font, Brushes.DimGray, rảlCaption, strFormat);
+					using (StringFormat strFormat = new StringFormat(StringFormatFlags.LineLimit))
+					{
+						strFormat.Trimming = StringTrimming.EllipsisCharacter;
+						strFormat.Alignment = StringAlignment.Center;
+						// Draw it.
+						g.DrawString(objCurrentPhoto.Caption, panelImage.Font, Brushes.DimGray, rảlCaption, strFormat);
+					}
 
 					// Get rid of the space the caption took.
 					rảlInner.Height -= (szFull.Height + 8);
@@ -721,6 +723,10 @@ namespace Obvivia.PicasaCommunity
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				bmpImage = GCSupport.SafeDispose(bmpImage);
 			}
 			base.Dispose(disposing);
 		}

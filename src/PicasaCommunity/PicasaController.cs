@@ -69,8 +69,10 @@ namespace Obvivia.PicasaCommunity
       // The manifest resource name is the default namespace plus the file name; renaming either
       // makes the stream null and the bitmap load below throws, failing construction.
       strRes = "Obvivia.PicasaCommunity.PicasaLogo.png";
+      // The logo is a copy, as an image read from a stream needs that stream open.
       using (System.IO.Stream stmImage = this.GetType().Assembly.GetManifestResourceStream(strRes))
-        bmpLogo = (Bitmap)Bitmap.FromStream(stmImage);
+      using (Image imgLogo = Bitmap.FromStream(stmImage))
+        bmpLogo = new Bitmap(imgLogo);
       //Get application icon
       try
       {

@@ -7,7 +7,7 @@ namespace Obvivia.PicasaCommunity
 {
     /// <summary>
     /// A user is built either from a name or from a contact entry; only a name-built user can
-    /// create albums or list friends by name.
+    /// create albums.
     /// </summary>
     public class PicasaUser : PicasaSetProvider
     {
@@ -89,14 +89,14 @@ namespace Obvivia.PicasaCommunity
         }
 
         /// <summary>
-        /// Queries the contacts feed by name; for an entry-built user the name is empty.
+        /// Queries the contacts feed by name; an entry-built user is named by the entry's title.
         /// </summary>
         public PicasaUser[] GetFriends()
         {
             List<PicasaUser> lstReturn = new List<PicasaUser>();
             FeedQuery query = new FeedQuery();
             query.Uri = new Uri(string.Format(
-                "http://picasaweb.google.com/data/feed/api/user/{0}/contacts?kind=user", sUserName));
+                "http://picasaweb.google.com/data/feed/api/user/{0}/contacts?kind=user", Name));
             AtomFeed userFeed = ((Service)objSession.Service).Query(query);
             foreach (PicasaEntry entry in userFeed.Entries)
             {
