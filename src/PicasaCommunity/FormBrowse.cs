@@ -196,11 +196,11 @@ namespace Obvivia.PicasaCommunity
 				// The padding around the edges.
 				const int nPadding = 8;
 				// Our usable rectangle in the client area.
-				Rectangle rảl = this.ClientRectangle;
+				Rectangle rectClient = this.ClientRectangle;
 
 				// The control panel area.
-				buttonCancel.Location = new Point(rảl.Right - nPadding - buttonCancel.Width,
-					rảl.Bottom - nPadding - buttonCancel.Height);
+				buttonCancel.Location = new Point(rectClient.Right - nPadding - buttonCancel.Width,
+					rectClient.Bottom - nPadding - buttonCancel.Height);
 				// Buttons are laid out right to left from Cancel, each spaced nPadding from the
 				// next.
 				buttonSelect.Location = new Point(buttonCancel.Left - nPadding - buttonSelect.Width,
@@ -209,19 +209,19 @@ namespace Obvivia.PicasaCommunity
 					buttonCancel.Top);
 
 				// Let's take off the button area.
-				rảl.Height -= buttonCancel.Height + (nPadding * 3);
+				rectClient.Height -= buttonCancel.Height + (nPadding * 3);
 
 				// Now, position the user list direct height.
-				dlistFriends.Height = rảl.Height - dlistFriends.Top;
+				dlistFriends.Height = rectClient.Height - dlistFriends.Top;
 
 				// The right-hand side of the albums list is dictated by
 				// how much room is left over to the right.
-				dlistAlbums.Width = rảl.Width - dlistAlbums.Left - 16;
+				dlistAlbums.Width = rectClient.Width - dlistAlbums.Left - 16;
 
 				// The photo area exactly covers the width of the albums list.
 				dlistPhotos.Width = dlistAlbums.Width;
 				// Leaves room for the navigator, which sits one pixel below the photo list.
-				dlistPhotos.Height = rảl.Height - dlistPhotos.Top - pageNavigator1.Height - 1;
+				dlistPhotos.Height = rectClient.Height - dlistPhotos.Top - pageNavigator1.Height - 1;
 				pageNavigator1.Location = new Point(dlistPhotos.Left, dlistPhotos.Bottom + 1);
 				pageNavigator1.Width = dlistPhotos.Width;
 
@@ -608,80 +608,80 @@ namespace Obvivia.PicasaCommunity
 			try
 			{
 				Graphics g = e.Graphics;
-				Rectangle rảlMe = panelImage.ClientRectangle;
-				Rectangle rảlInner = Rectangle.Inflate(rảlMe, -16, -16);	// Prettify it.
+				Rectangle rectMe = panelImage.ClientRectangle;
+				Rectangle rectInner = Rectangle.Inflate(rectMe, -16, -16);	// Prettify it.
 
 				// Draw the caption.
 				if (!string.IsNullOrEmpty(objCurrentPhoto.Caption))
 				{ // Find out how much height we take.
 					// Measured at the inner width so the text wraps as it will when drawn.
-					Size szFull = Size.Ceiling(g.MeasureString(objCurrentPhoto.Caption, panelImage.Font, rảlInner.Width));
+					Size szFull = Size.Ceiling(g.MeasureString(objCurrentPhoto.Caption, panelImage.Font, rectInner.Width));
 
 					// Make sure it's only one-quarter of the window.
-					if (szFull.Height > rảlInner.Height / 4)
+					if (szFull.Height > rectInner.Height / 4)
 					{ // Make sure it's no bigger than a 4th of the screen.
-						szFull.Height = rảlInner.Height / 4;
+						szFull.Height = rectInner.Height / 4;
 					}
 
 					// Make up a drawing area.
-					Rectangle rảlCaption = new Rectangle(rảlInner.Left,
-						rảlInner.Bottom - szFull.Height,
-						rảlInner.Width, szFull.Height);
+					Rectangle rectCaption = new Rectangle(rectInner.Left,
+						rectInner.Bottom - szFull.Height,
+						rectInner.Width, szFull.Height);
 					// Set up the drawing styles.
 					using (StringFormat strFormat = new StringFormat(StringFormatFlags.LineLimit))
 					{
 						strFormat.Trimming = StringTrimming.EllipsisCharacter;
 						strFormat.Alignment = StringAlignment.Center;
 						// Draw it.
-						g.DrawString(objCurrentPhoto.Caption, panelImage.Font, Brushes.DimGray, rảlCaption, strFormat);
+						g.DrawString(objCurrentPhoto.Caption, panelImage.Font, Brushes.DimGray, rectCaption, strFormat);
 					}
 
 					// Get rid of the space the caption took.
-					rảlInner.Height -= (szFull.Height + 8);
+					rectInner.Height -= (szFull.Height + 8);
 				}
 
 				// Put padding around the picture.
 				const int nPad = 8;
-				Rectangle rảlPad = Rectangle.Inflate(rảlInner, -nPad, -nPad);
+				Rectangle rectPad = Rectangle.Inflate(rectInner, -nPad, -nPad);
 
 				// Calculate the picture rectangle.
 				float fImgAspect = (float)bmpImage.Width / (float)bmpImage.Height;
-				float fPadAspect = (float)rảlPad.Width / (float)rảlPad.Height;
+				float fPadAspect = (float)rectPad.Width / (float)rectPad.Height;
 
-				// Fits the image inside rảlPad while keeping its aspect ratio, and centers it. For
+				// Fits the image inside rectPad while keeping its aspect ratio, and centers it. For
 				// example, an 800x400 image (aspect 2) in a 300x300 area gets a height of 300/2 =
 				// 150, and Y moves down by (300-150)/2 = 75.
 				if (fImgAspect > fPadAspect)
 				{ // We have to calculate the top/bottom.
 					// Get the adjusted height.
-					int nVertical = (int)(rảlPad.Width / fImgAspect);
+					int nVertical = (int)(rectPad.Width / fImgAspect);
 					// Bump the Y position by 1/2.
-					rảlPad.Y += ((rảlPad.Height - nVertical) / 2);
+					rectPad.Y += ((rectPad.Height - nVertical) / 2);
 					// Use the adjusted height.
-					rảlPad.Height = nVertical;
+					rectPad.Height = nVertical;
 				}
 				else
 				{ // We have to calculate the left/right.
 					// Get the width.
-					int nHorizontal = (int)(rảlPad.Height * fImgAspect);
+					int nHorizontal = (int)(rectPad.Height * fImgAspect);
 					// Just like way above ;)
-					rảlPad.X += ((rảlPad.Width - nHorizontal) / 2);
+					rectPad.X += ((rectPad.Width - nHorizontal) / 2);
 					// The adjusted width.
-					rảlPad.Width = nHorizontal;
+					rectPad.Width = nHorizontal;
 				}
 
-				// At this point, rảlPad is the imagesize we want.
+				// At this point, rectPad is the imagesize we want.
 				// Calculate the drop shadow border.
-				rảlInner = Rectangle.Inflate(rảlPad, nPad, nPad);
+				rectInner = Rectangle.Inflate(rectPad, nPad, nPad);
 				// The white fill, inflated by nPad, forms a matte around the picture before the
 				// image is drawn over it.
-				g.FillRectangle(Brushes.White, rảlInner);
+				g.FillRectangle(Brushes.White, rectInner);
 
 				// Slap on the image itself.
-				g.DrawImage(bmpImage, rảlPad);
+				g.DrawImage(bmpImage, rectPad);
 
 				// Finally, draw a border.
-				g.DrawRectangle(Pens.Silver, rảlInner);
+				g.DrawRectangle(Pens.Silver, rectInner);
 			}
 			catch (Exception ex)
 			{
