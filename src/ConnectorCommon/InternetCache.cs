@@ -129,7 +129,7 @@ namespace Obvivia.ConnectorCommon
                         // told, also when the data could not be saved.
                         host.CompleteRequest(this);
 
-                        webClient = (WebClient)GCSupport.SafeDispose(webClient);
+                        webClient = GCSupport.SafeDispose(webClient);
 
                         SignalComplete();
                     }

@@ -169,7 +169,7 @@ namespace Obvivia.PicasaCommunity
         objPoint.Description = "Show me the photos that I or my friends have on Picasa.";
         objPoint.SinkGroup = MediaInvokeGroup.Community;
         objPoint.Direction = InvokeStreamDirection.In;
-        objPoint.SetIcon((Bitmap)this.Logo);
+        objPoint.SetIcon(this.Logo);
         lstPoints.Add(objPoint);
         //Upload
         objPoint = new MediaInvokePoint(InvokeUpload);
@@ -179,7 +179,7 @@ namespace Obvivia.PicasaCommunity
         // out, hence the opposite directions.
         objPoint.SinkGroup = MediaInvokeGroup.Photos;
         objPoint.Direction = InvokeStreamDirection.Out;
-        objPoint.SetIcon((Bitmap)this.Logo);
+        objPoint.SetIcon(this.Logo);
         lstPoints.Add(objPoint);
         return lstPoints.ToArray();
       }

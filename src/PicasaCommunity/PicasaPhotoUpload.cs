@@ -82,7 +82,7 @@ namespace Obvivia.PicasaCommunity
         int nRead = base.Read(buffer, offset, count);
         // Percent is a fraction from 0 to 1 of the bytes read so far: reading 250 of 1000 bytes
         // gives 0.25. An empty photo gives 0 divided by 0.
-        host.Percent = (float)this.Position / nDataLength;
+        host.Percent = this.Position / nDataLength;
         return nRead;
       }
     }

@@ -97,7 +97,7 @@ namespace Obvivia.PicasaCommunity
             FeedQuery query = new FeedQuery();
             query.Uri = new Uri(string.Format(
                 "http://picasaweb.google.com/data/feed/api/user/{0}/contacts?kind=user", Name));
-            AtomFeed userFeed = ((Service)objSession.Service).Query(query);
+            AtomFeed userFeed = objSession.Service.Query(query);
             foreach (PicasaEntry entry in userFeed.Entries)
             {
                 lstReturn.Add(new PicasaUser(objSession, entry));
